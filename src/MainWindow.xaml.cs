@@ -12,7 +12,7 @@ namespace PosterInstaller
         public static string licence = "Free";
         public static string zipFileDestination = $@"C:\Program Files (x86)\Mybot\Poster{licence}\poster.zip";
         public static string appDir = $@"C:\Program Files (x86)\Mybot\Poster{licence}";
-        public static string appDownloadUrl = $@"http://downloads.example/dl/Poster{licence}.zip";
+        public static string appDownloadUrl = $@"https://downloads.example/dl/Poster{licence}.zip";
         public static string shortcutAppName = $@"\Poster {licence}.lnk";
         public static string shortcutAppDescription = $@"Poster {licence}";
         public static string exeAppName = @"Poster.exe";
@@ -34,7 +34,7 @@ namespace PosterInstaller
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(AppDomain_CurrentDomain_UnhandledException);
-            System.Windows.Forms.Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+            Application.Current.DispatcherUnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Application_ThreadException);
             download = await Download();
             if (download.Error)
                 return;            
@@ -93,10 +93,11 @@ namespace PosterInstaller
             System.Windows.Forms.Application.Exit();
         }
 
-        public static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+        public static void Application_ThreadException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             ShowMessage(e.Exception);
-            System.Windows.Forms.Application.Exit();
+            e.Handled = true;
+            Application.Current.Shutdown();
         }
 
         public static void ShowMessage(Exception ex)

@@ -54,7 +54,7 @@ namespace PosterInstaller
                             bar.Dispatcher.Invoke(() => bar.Value = percentage);
                             // Gets the full path to ensure that relative segments are removed.
                             string destinationPath = Path.GetFullPath(Path.Combine(destinationDir, entry.FullName));
-                            if (entry.Length == 0)
+                            if (entry.Name.Length == 0)
                             {
                                 Directory.CreateDirectory(destinationPath);
                             }
