@@ -8,13 +8,13 @@ namespace PosterInstaller
 {
     class Unziper
     {
-        internal async Task<Result> Unzip(MainWindow f)
+        internal async Task<Result> Unzip(MainWindow window)
         {
             var res = new Result();
 
             try
             {
-                await Task.Run(() => res = UnzipAcync(f));
+                await Task.Run(() => res = UnzipArchive(window));
             }
             catch (Exception ex)
             {
@@ -25,7 +25,7 @@ namespace PosterInstaller
             return res;
         }
 
-        private Result UnzipAcync(MainWindow f)
+        private Result UnzipArchive(MainWindow window)
         {
             var res = new Result();
             int i = 0;
@@ -37,7 +37,7 @@ namespace PosterInstaller
                 var zipFileDestination = MainWindow.zipFileDestination;
                 var destinationDir = MainWindow.appDir;
 
-                var bar = f.dlProgressBar;
+                var bar = window.dlProgressBar;
 
                 if (!destinationDir.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
                     destinationDir += Path.DirectorySeparatorChar;
@@ -63,10 +63,10 @@ namespace PosterInstaller
                                 if (entry.Name != entry.FullName)
                                 {
                                     // check if directory already exists
-                                    var m = entry.FullName.Replace(entry.Name, "");
-                                    string n = Path.Combine(destinationDir, m);
-                                    if (!Directory.Exists(n))
-                                        Directory.CreateDirectory(n);
+                                    var entryDirectory = entry.FullName.Replace(entry.Name, "");
+                                    string entryDirectoryPath = Path.Combine(destinationDir, entryDirectory);
+                                    if (!Directory.Exists(entryDirectoryPath))
+                                        Directory.CreateDirectory(entryDirectoryPath);
                                 }
 
                                 // Ordinal match is safest, case-sensitive volumes can be mounted within volumes that
@@ -96,7 +96,7 @@ namespace PosterInstaller
             return res;
         }
 
-        static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, MainWindow f)
+        static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, MainWindow window)
         {
             // Get the subdirectories for the specified directory.
             DirectoryInfo dir = new DirectoryInfo(sourceDirName);
@@ -130,7 +130,7 @@ namespace PosterInstaller
                 foreach (DirectoryInfo subdir in dirs)
                 {
                     string temppath = Path.Combine(destDirName, subdir.Name);
-                    DirectoryCopy(subdir.FullName, temppath, copySubDirs, f);
+                    DirectoryCopy(subdir.FullName, temppath, copySubDirs, window);
                 }
             }
         }
