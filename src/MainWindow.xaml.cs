@@ -33,8 +33,8 @@ namespace PosterInstaller
 
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(AppDomain_CurrentDomain_UnhandledException);
-            Application.Current.DispatcherUnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Application_ThreadException);
+            AppDomain.CurrentDomain.UnhandledException += AppDomain_CurrentDomain_UnhandledException;
+            Application.Current.DispatcherUnhandledException += Application_DispatcherUnhandledException;
             download = await Download();
             if (download.Error)
                 return;            
@@ -93,7 +93,7 @@ namespace PosterInstaller
             System.Windows.Forms.Application.Exit();
         }
 
-        public static void Application_ThreadException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
+        public static void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             ShowMessage(e.Exception);
             e.Handled = true;
