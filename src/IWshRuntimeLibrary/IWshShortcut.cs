@@ -1,4 +1,3 @@
-using IWshRuntimeLibrary;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
